@@ -336,7 +336,7 @@ public class PlayerSript : MonoBehaviourPunCallbacks
     {
         // Sends the score on leaving: "nick?score?s" in UTF-16, then reads the reply until no
         // bytes are waiting. A failed connect throws, and then the room is not left.
-        ipPoint = new IPEndPoint(IPAddress.Parse(address), port);
+        ipPoint = new IPEndPoint(IPAddress.Parse(Environment.GetEnvironmentVariable("SCORE_SERVER_ADDRESS") ?? address), port);
 
         socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         socket.Connect(ipPoint);
