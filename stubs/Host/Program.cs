@@ -118,6 +118,7 @@ public static class Program
     static char[,] Grid(bool own)
     {
         var grid = new char[10, 10];
+        for (int i = 0; i < grid.Length; i++) grid[i % 10, i / 10] = ' ';
         foreach (ClickOnField cell in Cells(own))
         {
             Sprite sprite = cell.GetComponent<SpriteRenderer>().sprite;
