@@ -197,6 +197,7 @@ public class PlayerSript : MonoBehaviourPunCallbacks
         {
             ship_counts[i] = 0;
         }
+        Armada.Clear();
 
         // A throwaway placer does the random layout and is destroyed right after.
         ship = Instantiate(eShining);

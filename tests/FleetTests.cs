@@ -28,9 +28,10 @@ public class FleetTests
     }
 
     [Fact]
-    public void RandomFleetPlacesTenShipsThatDoNotTouch()
+    public void RandomFleetRolledAgainHoldsTenShipsThatDoNotTouch()
     {
         var match = new Match();
+        match.Do(match.Alice, "random");
         match.Do(match.Alice, "random");
 
         PlayerSript player = Match.Player(match.Alice);
