@@ -279,11 +279,14 @@ public class PlayerSript : MonoBehaviourPunCallbacks
     }
 
     /// <summary>
-    /// The opponent leaving the room counts as a win for us.
+    /// The opponent leaving the room counts as a win for us, unless we have already lost.
     /// </summary>
     public override void OnPlayerLeftRoom(Player otherPlayer)
     {
-        YouWin();
+        if (!you_lost)
+        {
+            YouWin();
+        }
     }
 
     //опонент сдался или нам отправлен сигнал о поражении
