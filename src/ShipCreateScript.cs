@@ -186,13 +186,13 @@ public class ShipCreateScript : MonoBehaviour
     TestCoord[] TestNewShipCoord(int ShipType, int x_direction, int y_direction, int x, int y)      //проверка координаты корабля
     {
         
-        var vertical = new TestCoord[ShipType];
+        var coords = new TestCoord[ShipType];
         for (int i = 0; i < ShipType; i++)
         {
             if (TestField(x, y))            //Если устанавливать корабль по этой оси и туда можно, то добавим эти координаты в список для проверки и двигаемся дальше
             {
-                vertical[i].coord_x = x;
-                vertical[i].coord_y = y;
+                coords[i].coord_x = x;
+                coords[i].coord_y = y;
                 Debug.Log("Coordinate checked: " + x + ", " + y);
             }
             else
@@ -204,7 +204,7 @@ public class ShipCreateScript : MonoBehaviour
             Debug.Log("Next coordinate to checked: " + x + ", " + y);
         
         }
-        return vertical;
+        return coords;
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ public class ShipCreateScript : MonoBehaviour
     TestCoord[] TestNewShipDiretion(int ShipType, int direction, int x, int y )
     {
         Debug.Log("Start creating direction");
-        TestCoord[] test = new TestCoord[ShipType];
+        TestCoord[] test;
         Debug.Log("Start creating direction continue");
 
         if (TestField(x, y))        //Если корабль можно поставить на эту клетку
@@ -260,21 +260,21 @@ public class ShipCreateScript : MonoBehaviour
             int i = 0;
             batya.GetComponent<PlayerSript>().ship_counts[ShipType - 1] += 1;
 
-            PlayerSript.Ship ships = new PlayerSript.Ship();
-            ships.type = ShipType;                                  //Первый параметр - тип корабля, по нему и понимаем,
-            ships.hit_points = ShipType;                            //сколько жизней этот корабль. ИДА: 4, линкор: 3, крейсер: 2, эсминец: 1
-            ships.place = new TestCoord[ShipType];      //Устанавливаем его местоположение по проверенным координатам, создаём их место в структуре!
+            PlayerSript.Ship ship = new PlayerSript.Ship();
+            ship.type = ShipType;                                  //Первый параметр - тип корабля, по нему и понимаем,
+            ship.hit_points = ShipType;                            //сколько жизней этот корабль. ИДА: 4, линкор: 3, крейсер: 2, эсминец: 1
+            ship.place = new TestCoord[ShipType];      //Устанавливаем его местоположение по проверенным координатам, создаём их место в структуре!
             foreach (var testedCoords in test)          //Для каждой клетки из возможных
             {
                 Debug.Log("New ship coord: " + testedCoords.coord_x + ", " + testedCoords.coord_y);
                 batya.GetComponent<PlayerSript>().StartPoint.GetComponent<CreateField>().Field[testedCoords.coord_x, testedCoords.coord_y].GetComponent<FieldSyncScript>().Index = 5;         //Тык, и вместо синих клеток мы получаем корабль
                 Debug.Log("I draw");
-                ships.place[i] = testedCoords;          //и все новые координаты записываем в структуру
+                ship.place[i] = testedCoords;          //и все новые координаты записываем в структуру
                 Debug.Log("Coordinate added");
                 i++;                    //Переходим к новой клетке
                 Debug.Log("Time to next coordinate");
             }
-            batya.GetComponent<PlayerSript>().Armada.Add(ships);    //А теперь эту инфу о корабле добавляем во флотилию
+            batya.GetComponent<PlayerSript>().Armada.Add(ship);    //А теперь эту инфу о корабле добавляем во флотилию
             return true;
         }
         Debug.Log("Nope");
@@ -292,21 +292,21 @@ public class ShipCreateScript : MonoBehaviour
             int i = 0;
             batya.GetComponent<PlayerSript>().ship_counts[ShipType - 1] += 1;
 
-            PlayerSript.Ship ships = new PlayerSript.Ship();
-            ships.type = ShipType;
-            ships.hit_points = ShipType;
-            ships.place = new TestCoord[ShipType];
+            PlayerSript.Ship ship = new PlayerSript.Ship();
+            ship.type = ShipType;
+            ship.hit_points = ShipType;
+            ship.place = new TestCoord[ShipType];
             foreach (var testedCoords in test)
             {
                 Debug.Log("New ship coord: " + testedCoords.coord_x + ", " + testedCoords.coord_y);
                 Field[testedCoords.coord_x, testedCoords.coord_y].GetComponent<FieldSyncScript>().Index = 5;
                 Debug.Log("I draw");
-                ships.place[i] = testedCoords;
+                ship.place[i] = testedCoords;
                 Debug.Log("Coordinate added");
                 i++;
                 Debug.Log("Time to next coordinate");
             }
-            batya.GetComponent<PlayerSript>().Armada.Add(ships);
+            batya.GetComponent<PlayerSript>().Armada.Add(ship);
             return true;
         }
         Debug.Log("ship null ");
