@@ -62,8 +62,8 @@ public class ClickOnField : MonoBehaviour
 
                                 // 50 means no ship found; if none matches, Armada[50] throws and
                                 // the catch drops the rest of the frame.
-                                int nomer_naDelete = 50;
-                                bool flag = false;
+                                int hitShipIndex = 50;
+                                bool found = false;
                                 // Ship is a struct, so the element is copied, decremented and
                                 // written back; changing the copy alone would not touch the list.
                                 for (int i = 0; i < WhoIsParent.GetComponentInParent<PlayerSript>().Armada.Count; i++)
@@ -75,12 +75,12 @@ public class ClickOnField : MonoBehaviour
                                             ship = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[i];
                                             ship.hit_points--;
                                             WhoIsParent.GetComponentInParent<PlayerSript>().Armada[i] = ship;
-                                            flag = true;
-                                            nomer_naDelete = i;
+                                            found = true;
+                                            hitShipIndex = i;
                                             break;
                                         }
                                     }
-                                    if (flag)
+                                    if (found)
                                     {
                                         break;
                                     }
@@ -88,29 +88,28 @@ public class ClickOnField : MonoBehaviour
                                 // On the last hit point the ship is sunk: its count drops by one
                                 // (type 1..4 maps to index 0..3), which drives the defeat check in
                                 // PlayerSript.Update.
-                                if (WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].hit_points == 0)
+                                if (WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].hit_points == 0)
                                 {
-                                    WhoIsParent.GetComponentInParent<PlayerSript>().ship_counts[WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].type - 1]--;
-                                    for (int j = 0; j < WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].type; j++)
+                                    WhoIsParent.GetComponentInParent<PlayerSript>().ship_counts[WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].type - 1]--;
+                                    for (int j = 0; j < WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].type; j++)
                                     {
                                         // The 3x3 block around each deck, the deck itself
                                         // included. For a deck at (0,3) the offsets give x of 1, 0
                                         // and -1; the -1 entries are dropped by the bounds test.
                                         int[] Xs = new int[9];
                                         int[] Ys = new int[9];
-                                        Xs[0] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x + 1; Ys[0] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y + 1;
-                                        Xs[1] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x; Ys[1] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y + 1;
-                                        Xs[2] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x - 1; Ys[2] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y + 1;
-                                        Xs[3] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x + 1; Ys[3] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y;
-                                        Xs[4] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x; Ys[4] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y;
-                                        Xs[5] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x - 1; Ys[5] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y;
-                                        Xs[6] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x + 1; Ys[6] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y - 1;
-                                        Xs[7] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x; Ys[7] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y - 1;
-                                        Xs[8] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_x - 1; Ys[8] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[nomer_naDelete].place[j].coord_y - 1;
+                                        Xs[0] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x + 1; Ys[0] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y + 1;
+                                        Xs[1] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x; Ys[1] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y + 1;
+                                        Xs[2] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x - 1; Ys[2] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y + 1;
+                                        Xs[3] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x + 1; Ys[3] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y;
+                                        Xs[4] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x; Ys[4] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y;
+                                        Xs[5] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x - 1; Ys[5] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y;
+                                        Xs[6] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x + 1; Ys[6] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y - 1;
+                                        Xs[7] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x; Ys[7] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y - 1;
+                                        Xs[8] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_x - 1; Ys[8] = WhoIsParent.GetComponentInParent<PlayerSript>().Armada[hitShipIndex].place[j].coord_y - 1;
 
                                         //помечаем вокруг
-                                        int n = 9;
-                                        for (int i = 0; i < n; i++)
+                                        for (int i = 0; i < Xs.Length; i++)
                                         {
                                             Debug.Log(i);
                                             if (Xs[i] > -1 && Ys[i] > -1 && Xs[i] < 10 && Ys[i] < 10)
