@@ -102,19 +102,19 @@ public class CreateField : MonoBehaviour
     {
         // Only states 1 and 5 change; any other state, such as a cell already shot, is left alone
         // and counts as no hit.
-        int n = Field[X, Y].GetComponent<FieldSyncScript>().Index;
-        bool flag = false;
-        switch (n)
+        int state = Field[X, Y].GetComponent<FieldSyncScript>().Index;
+        bool hit = false;
+        switch (state)
         {
             case 1:
                 Field[X, Y].GetComponent<FieldSyncScript>().Index = 2; //нет корабля
                 break;
             case 5:
                 Field[X, Y].GetComponent<FieldSyncScript>().Index = 4; //корабль
-                flag = true; //попадание
+                hit = true; //попадание
                 break;
         }
-        return flag;
+        return hit;
     }
 
     // Start is called before the first frame update
