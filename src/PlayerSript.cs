@@ -50,7 +50,7 @@ public class PlayerSript : MonoBehaviourPunCallbacks
     /// <summary>
     /// Lets WarStartSync run only once per match once both sides are ready.
     /// </summary>
-    private bool warisStartedCostil = true;
+    private bool warStartPending = true;
 
     public int score;
     private int delta_time;
@@ -165,9 +165,9 @@ public class PlayerSript : MonoBehaviourPunCallbacks
 
         //Бой у нас так что
         //если мы готовы к бою и опонент готов и мы бились давай отправлять!
-        if (ready_to_fight && fight && oppSync.GetComponent<shotSync>().fight && warisStartedCostil)
+        if (ready_to_fight && fight && oppSync.GetComponent<shotSync>().fight && warStartPending)
         {
-            warisStartedCostil = false;
+            warStartPending = false;
             WarStartSync();
         }
         scoreText.text = Convert.ToString(score);
